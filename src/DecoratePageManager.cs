@@ -45,6 +45,7 @@ public class DecoratePageManager : GamePageManager
     
 	protected override void OnUnlockContents()
 	{
+		uiController.UnlockToolsAndDecoras();
 	}
 
     protected override void OnUnlockLevels()

@@ -197,10 +197,10 @@ public class MakeupUIController : MonoBehaviour {
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", .9f);
         firstBar.DOAnchorPosX(85, .4f).SetEase(Ease.OutBack).SetDelay(.9f).OnComplete(()=> {
             BlockLayer.Remove();
-            // Closing the blusher bar completes step 3 only the first time.
-            if(m_SecondContent.GetChild(0) == blusherIcons && !MakeupPageManager.Instance.STEP_3)
+            // Closing the blusher bar completes step 4 only the first time.
+            if(m_SecondContent.GetChild(0) == blusherIcons && !MakeupPageManager.Instance.STEP_4)
             {
-                MakeupPageManager.Instance.STEP_3 = true;
+                MakeupPageManager.Instance.STEP_4 = true;
                 MakeupPageManager.Instance.quanpingParticle.Play();
                 MakeupPageManager.Instance.CheckLevelComplete();
                 AudioManager.Instance.PlaySoundEffect("UI/magic");

@@ -6,6 +6,7 @@ public class MapUIController : MonoBehaviour {
     public RectTransform btnHome;
     public RectTransform btnMoregame;
     public RectTransform btnStore;
+    public UnityEngine.UI.Toggle btnAudio;
 
     public void Init() {
         
@@ -21,6 +22,8 @@ public class MapUIController : MonoBehaviour {
         btnMoregame.DOAnchorPosY(-170, 0.2f).SetEase(Ease.OutBack).SetDelay(0.1f);
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1, 0.2f);
         int audio = PlayerPrefs.GetInt("audio", 1);
+        btnAudio.isOn = audio == 0;
+        btnAudio.onValueChanged.AddListener(OnAudioChange);
     }
 
     /// <summary>

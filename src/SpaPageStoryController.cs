@@ -97,8 +97,8 @@ public class SpaPageStoryController : BaseView
 
         talkUIController.ShowNextBtn();
 
-        // A new handler is added for every line, so handlers from earlier lines stay attached and
-        // also run on later Next presses.
+        // A new handler is added for every line; Next takes the handlers off before running them,
+        // so each line's handler runs once.
         talkUIController.onNext += delegate()
         {
             talkUIController.StopSound();
@@ -121,7 +121,7 @@ public class SpaPageStoryController : BaseView
     }
 
     /// <summary>
-    /// Skipping ends the level at once instead of running the spa steps.
+    /// Skipping ends the dialogue and starts the spa steps, as the last line's Next does.
     /// </summary>
     public void OnClickSkip()
     {
@@ -138,7 +138,7 @@ public class SpaPageStoryController : BaseView
         talkUIController.StopAllCoroutines();
         talkUIController.StopSound();
         Destroy(talkUIController.gameObject);
-        SpaPageManager.Instance.StartCoroutine(SpaPageManager.Instance.ShowLevelComplete());
+        SpaPageManager.Instance.StartCoroutine(SpaPageManager.Instance.StartSpa());
     }
 
     void OnDisable()

@@ -581,6 +581,11 @@ public class SpaPageViewController : BaseView
         }
     }
 
+    public void ShowPimplesHand()
+    {
+        SpaPageManager.Instance.uiController.ShowHandTip(tool6.transform.position, anneCream.position, 2);
+    }
+
     public void OnHoverMarks(CollisionTriggerTool tool)
     {
         m_marksCount++;

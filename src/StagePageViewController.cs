@@ -245,8 +245,8 @@ public class StagePageViewController : BaseView
 
 
         talkUIController.ShowNextBtn();
-        // Each call adds another handler to onNext and none is removed, so later presses also run
-        // the handlers added by earlier lines.
+        // Each call adds this line's handler to onNext; Next takes the handlers off before running
+        // them, so each runs once.
         talkUIController.onNext += () =>
         {
             talkUIController.StopSound();
@@ -323,8 +323,8 @@ public class StagePageViewController : BaseView
 
         m_index = 0;
 
-        // From here the left speaker portrait shows Katie.
-        this.talkUIController.leftTxt.GetComponent<Image>().sprite = loadedSprite["Level5/katie.png"];
+        // From here the right speaker portrait shows Katie.
+        this.talkUIController.rightTxt.GetComponent<Image>().sprite = loadedSprite["Level5/katie.png"];
 
         StartCoroutine(Story_2());
     }

@@ -68,13 +68,12 @@ public class UnlockManager
     }
 
     /// <summary>
-    /// CurrentLv is saved before currentLv is set to 1, so the stored value keeps the old level
-    /// until the next SaveCurrentlv.
+    /// CurrentLv is saved as 1 along with currentLv, so a restart also starts on level 1.
     /// </summary>
     public void ResetMapLevel()
     {
         PlayerPrefs.SetInt("UnlockMapLevel", 1);
-        PlayerPrefs.SetInt("CurrentLv", currentLv);
+        PlayerPrefs.SetInt("CurrentLv", 1);
         PlayerPrefs.Save();
         currentLv = 1;
     }

@@ -1,0 +1,5 @@
+// Scene Level5 and its prefabs.
+static class Level5Layout
+{
+    public static void Register() { }
+}
