@@ -83,6 +83,43 @@ public static class Layout
         return rt;
     }
 
+    // A full-screen UI root (768 x 1136 canvas pixels).
+    public static RectTransform Full(GameObject root)
+    {
+        RectTransform rt = root.AddComponent<RectTransform>();
+        rt.sizeDelta = new Vector2(768, 1136);
+        return rt;
+    }
+
+    // The dimming mask behind a dialog; it takes the taps that miss the dialog.
+    public static Image Mask(GameObject root)
+    {
+        Image mask = Add<Image>("mask", root.transform);
+        Place(mask, 0, 0, 768, 1136);
+        mask.color = new Color(0, 0, 0, 0.5f);
+        return mask;
+    }
+
+    // A BasePopUp prefab: full-screen root, mask, then the animated panel "container".
+    public static T Popup<T>(GameObject root) where T : BasePopUp
+    {
+        Full(root);
+        Mask(root);
+        T p = root.AddComponent<T>();
+        p.container = UI("container", root.transform);
+        p.container.sizeDelta = new Vector2(640, 900);
+        return p;
+    }
+
+    // A graphic T at (x, y) on the popup's panel, made a button calling onClick.
+    public static T Button<T>(string name, BasePopUp p, float x, float y, UnityAction onClick) where T : Graphic
+    {
+        T g = Add<T>(name, p.container);
+        Place(g, x, y);
+        Btn(g, onClick);
+        return g;
+    }
+
     // Gives every still-empty Object-typed public or [SerializeField] field of c (up to
     // MonoBehaviour) a new child of parent (default: c's object) named after the field: a
     // component of the field's type, a GameObject, a Transform, or a placeholder asset.

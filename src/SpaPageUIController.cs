@@ -61,8 +61,8 @@ public class SpaPageUIController : MonoBehaviour
     public void ShowHandTip(Vector3 startPos, Vector3 endPos, float during)
     {
         m_HandTipQue.Kill();
-        Image hand = handTip.GetComponentInChildren<Image>();
         handTip.gameObject.SetActive(true);
+        Image hand = handTip.GetComponentInChildren<Image>();
         hand.color = Color.white;
         handTip.position = startPos;
         handTip.SetAsLastSibling();

@@ -160,8 +160,11 @@ public class WaterPopupController : BasePopUp
             for (int i = 0; i < topParts.childCount; i++)
             {
                 var child = topParts.GetChild(i);
-                child.GetComponent<UGUIDrag>().enabled = false;
                 var dragtool = child.GetComponent<BaseTool>();
+                // Items dropped earlier have lost their drag and tool.
+                if (!dragtool)
+                    continue;
+                child.GetComponent<UGUIDrag>().enabled = false;
                 if (dragtool.lockType != BaseTool.LockType.Free && !UnlockManager.instance.GetToolUnlockStatus(dragtool))
                 {
                     dragtool.SetTouchEnable(false);

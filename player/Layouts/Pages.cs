@@ -9,7 +9,7 @@ static class PageLayouts
     {
         Engine.RegisterScene("LaunchPage", () =>
         {
-            Scene();
+            Transform canvas = Scene();
             LaunchPageManager m = Add<LaunchPageManager>("LaunchPageManager");
             m.ios_full_version = "ios.fullversion";
             m.ios_all_content = "ios.allcontent";
@@ -24,7 +24,7 @@ static class PageLayouts
             m.amazon_all_level = "amazon.alllevel";
             m.amazon_no_ads = "amazon.noads";
             m.bgVolume = 0.6f;
-            Add<Image>("splash", GameObject.Find("Canvas").transform).rectTransform.sizeDelta = new Vector2(768, 1136);
+            Place(Add<Image>("splash", canvas), 0, 0, 768, 1136);
         });
 
         Engine.RegisterScene("HomePage", () =>

@@ -107,43 +107,6 @@ static class PopupLayouts
         });
     }
 
-    // A full-screen UI root (768 x 1136 canvas pixels).
-    static RectTransform Full(GameObject root)
-    {
-        RectTransform rt = root.AddComponent<RectTransform>();
-        rt.sizeDelta = new Vector2(768, 1136);
-        return rt;
-    }
-
-    // The dimming mask behind a dialog; it takes the taps that miss the dialog.
-    static Image Mask(GameObject root)
-    {
-        Image mask = Add<Image>("mask", root.transform);
-        Place(mask, 0, 0, 768, 1136);
-        mask.color = new Color(0, 0, 0, 0.5f);
-        return mask;
-    }
-
-    // A BasePopUp prefab: full-screen root, mask, then the animated panel "container".
-    static T Popup<T>(GameObject root) where T : BasePopUp
-    {
-        Full(root);
-        Mask(root);
-        T p = root.AddComponent<T>();
-        p.container = UI("container", root.transform);
-        p.container.sizeDelta = new Vector2(640, 900);
-        return p;
-    }
-
-    // A graphic T at (x, y) on the popup's panel, made a button calling onClick.
-    static T Button<T>(string name, BasePopUp p, float x, float y, UnityEngine.Events.UnityAction onClick) where T : Graphic
-    {
-        T g = Add<T>(name, p.container);
-        Place(g, x, y);
-        Btn(g, onClick);
-        return g;
-    }
-
     static void Blocker(GameObject root)
     {
         Full(root);

@@ -42,7 +42,7 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) Frame();
         }
 
-        // One frame of 1/30 s: input, UI events, Start, Update, coroutines and invokes, Updating, LateUpdate, end of frame.
+        // One frame of 1/30 s: input, UI events, Start, Update, Updating (tweens, as DOTween updates among the Updates), coroutines and invokes, LateUpdate, end of frame.
         public static void Frame()
         {
             Time.Advance();
@@ -59,6 +59,7 @@ namespace UnityEngine
                     if (r is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
                 }
             Each("Update");
+            Updating?.Invoke();
             double now = Time.timeD;
             foreach (var r in routines.ToArray())
                 if (!r.done && r.Due(now)) r.Step();
@@ -70,7 +71,6 @@ namespace UnityEngine
                     if (m != null) Call(iv.owner, m, null);
                 }
             invokes.RemoveAll(i => i.cancelled);
-            Updating?.Invoke();
             Each("LateUpdate");
             foreach (var r in routines.ToArray())
                 if (!r.done && r.wait == Routine.EndOfFrame) r.Step();
@@ -152,7 +152,7 @@ namespace UnityEngine
 
         internal static void LoadNow(string name)
         {
-            if (!scenes.TryGetValue(name, out var build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded"); return; }
+            if (!scenes.TryGetValue(name, out var build)) { Print("no scene layout: " + name); return; }
             foreach (var r in roots.ToArray()) if (!r.ddol) Kill(r);
             SceneManager.active = name;
             Build(build);
@@ -184,6 +184,7 @@ namespace UnityEngine
             var g = new GameObject(name);
             Build(() => prefabs[name](g));
             g.name = name + "(Clone)";
+            Print("prefab: " + name);
             return g;
         }
 

@@ -114,6 +114,7 @@ namespace UnityEngine.EventSystems
             foreach (var g in GameObject.All(true))
             {
                 if (!(g.transform is RectTransform rt) || !UI.Graphic.BlocksRaycast(g)) continue;
+                if (rt.lossyScale.x == 0 || rt.lossyScale.y == 0) continue; // scaled to nothing: no area to hit
                 var p = rt.InverseTransformPoint(new Vector3(w.x, w.y, rt.position.z));
                 if (!rt.rect.Contains(new Vector2(p.x, p.y))) continue;
                 Canvas top = null;

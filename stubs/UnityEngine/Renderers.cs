@@ -52,10 +52,12 @@ namespace UnityEngine
         public float speed { get; set; } = 1;
         public string currentState { get; private set; }
 
-        public void Play(string stateName) => Play(stateName, -1, 0);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0);
+        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
+        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime)
         {
+            // As Unity: with no start time given, the state that is already playing goes on.
+            if (stateName == currentState && float.IsNegativeInfinity(normalizedTime)) return;
             currentState = stateName;
             if (isActiveAndEnabled) Engine.Print("animation: " + gameObject.name + " " + stateName);
         }
@@ -135,7 +137,7 @@ namespace UnityEngine
         {
             if (isActiveAndEnabled) Announce(clip, volume * volumeScale, false);
         }
-        public void Stop() { pending++; playing = false; }
+        public void Stop() { pending++; if (isPlaying && clip != null) Engine.Print("stop: " + clip.name); playing = false; }
     }
 
     public class AudioListener : Behaviour
