@@ -31,9 +31,9 @@ public class HomeTests
                 Assert.Equal(0f, AudioListener.volume);
                 g.Run("wait 1");
                 Assert.Equal("HomePage", Game.Scene);
-                g.Run("tap btnPlay", "wait 2");
+                g.Run("wait 1", "tap btnPlay", "wait 2");
                 Assert.Equal("HomePage", Game.Scene);
-                g.Run("wait 2", "tap btnPlay", "wait 1.6");
+                g.Run("tap btnPlay", "wait 1.6");
                 Assert.NotNull(Loading.current);
                 g.Run("wait 1");
                 Assert.Equal("StoryPage", Game.Scene);

@@ -206,18 +206,6 @@ static class Level1Layout
         return bubble.rectTransform;
     }
 
-    // A BasePopUp prefab: full-screen root, dimming mask, then the animated panel "container".
-    static T Popup<T>(GameObject root) where T : BasePopUp
-    {
-        root.AddComponent<RectTransform>().sizeDelta = new Vector2(768, 1136);
-        Image mask = Add<Image>("mask", root.transform);
-        Place(mask, 0, 0, 768, 1136);
-        mask.color = new Color(0, 0, 0, 0.5f);
-        T p = root.AddComponent<T>();
-        p.container = UI("container", root.transform);
-        p.container.sizeDelta = new Vector2(640, 900);
-        return p;
-    }
 
     static Image Pic(string name, Transform parent, float x, float y, float w, float h)
     {
