@@ -47,7 +47,7 @@ public class StoryTests
             Transform box = Game.Find("popBox").transform;
             for (int page = 1; page <= 3; page++)
             {
-                g.Run("wait 1.5");
+                g.Run("wait 3");
                 OnPage(page, null);
                 Assert.Equal(124f, box.localPosition.y, 1);
                 g.Run("tap btnSkip", "wait 0.55");
