@@ -252,18 +252,4 @@ static class Level3Layout
             Place(Btn("tab_" + bar.name, c, () => show(bar)), 200 * i - 200, -400, 160, 60);
         }
     }
-
-    // A popup prefab: full-screen root, dimming mask, the animated panel "container".
-    static T Popup<T>(GameObject root) where T : BasePopUp
-    {
-        RectTransform rt = root.AddComponent<RectTransform>();
-        rt.sizeDelta = new Vector2(768, 1136);
-        Image mask = Add<Image>("mask", rt);
-        Place(mask, 0, 0, 768, 1136);
-        mask.color = new Color(0, 0, 0, 0.5f);
-        T p = root.AddComponent<T>();
-        p.container = UI("container", rt);
-        p.container.sizeDelta = new Vector2(640, 900);
-        return p;
-    }
 }

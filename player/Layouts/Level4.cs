@@ -206,14 +206,4 @@ static class Level4Layout
             Place(Btn("btnClose", p.container, p.Close), 280, 400);
         });
     }
-
-    // A BasePopUp prefab: full-screen root, dimming mask, then the animated panel "container".
-    static T Popup<T>(GameObject root) where T : BasePopUp
-    {
-        root.AddComponent<RectTransform>().sizeDelta = new Vector2(768, 1136);
-        Place(Add<Image>("mask", root.transform), 0, 0, 768, 1136).color = new Color(0, 0, 0, 0.5f);
-        T p = root.AddComponent<T>();
-        p.container = Place(UI("container", root.transform), 0, 0, 640, 900);
-        return p;
-    }
 }
