@@ -21,7 +21,6 @@ public class BlockLayer : MonoBehaviour
         Transform layer = BasePopUp.CreateOnCanvas(prefab);
         layer.SetAsLastSibling();
         m_current = layer.GetComponent<BlockLayer>();
-        if (m_current == null) m_current = layer.gameObject.AddComponent<BlockLayer>();
     }
 
     public static void Remove(float delay = 0f)

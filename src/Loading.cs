@@ -23,7 +23,6 @@ public class Loading : MonoBehaviour
         GameObject go = Object.Instantiate<GameObject>(Resources.Load<GameObject>("Loading"));
         DontDestroyOnLoad(go);
         current = go.GetComponent<Loading>();
-        if (current == null) current = go.AddComponent<Loading>();
         current.StartCoroutine(current.Load(scene, wait));
     }
 

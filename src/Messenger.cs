@@ -26,8 +26,7 @@ public static class Messenger
     }
 
     /// <summary>
-    /// Runs over a copy, so a handler may add or remove listeners. A handler whose object was
-    /// destroyed without removing it (a scene change) is dropped instead of called.
+    /// Runs over a copy, so a handler may add or remove listeners.
     /// </summary>
     public static void DispatchEvent(string eventName)
     {
@@ -35,12 +34,6 @@ public static class Messenger
         if (!m_listeners.TryGetValue(eventName, out list))
             return;
         foreach (System.Action handler in list.ToArray())
-        {
-            UnityEngine.Object owner = handler.Target as UnityEngine.Object;
-            if (handler.Target is UnityEngine.Object && owner == null)
-                list.Remove(handler);
-            else
-                handler();
-        }
+            handler();
     }
 }

@@ -17,7 +17,6 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     public UnityEvent onTweenOver = new UnityEvent();
 
     public event Action<UGUIDrag, PointerEventData> OnBeginDragAction;
-    public event Action<UGUIDrag, PointerEventData> OnDragAction;
     public event Action<UGUIDrag, PointerEventData> OnEndDragAction;
     public event Action<UGUIDrag> OnTweenOverAction;
 
@@ -91,8 +90,6 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         if (!m_dragging)
             return;
         Follow(eventData);
-        if (OnDragAction != null)
-            OnDragAction(this, eventData);
     }
 
     public void OnEndDrag(PointerEventData eventData)

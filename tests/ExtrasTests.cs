@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The tip popup, the surprise box, the text gradient and the loading bar (issue 15).
+// The tip popup, the surprise box, the text gradient and the loading bar.
 public class ExtrasTests
 {
     [Fact]

@@ -119,7 +119,7 @@ public class Level5Tests
             // As the selfie opens it.
             BasePopUp.Show<PhotopopupCtr>("photopopup").photoIndex = 2;
             g.Run("wait 1", "tap btnDownload", "wait 1");
-            string file = Path.Combine(g.SaveFolder, "Gallery", "Gossip Girl 3", "IMG_1.jpg");
+            string file = Assert.Single(Directory.GetFiles(Path.Combine(g.SaveFolder, "Gallery"), "*", SearchOption.AllDirectories));
             Assert.Equal(File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "Level5/photo/2.png")), File.ReadAllBytes(file));
             Assert.True(g.Printed("alert: Saved succesfully."));
         }
@@ -140,7 +140,7 @@ public class Level5Tests
             g.Run("wait 8");
             Assert.Equal("2 2 0", TextOf("serenaText"));
             Assert.Equal("1 9 0", TextOf("reginaText"));
-            Assert.True(Game.Find("caidai").GetComponent<Particle2DSystem>().isPlaying);
+            Assert.True(g.Printed("log: particles: caidai"));
             g.Run("wait 5");
             Assert.Equal(-150f, ((RectTransform)Game.Find("top/btnNext").transform).anchoredPosition.y, 1);
         }

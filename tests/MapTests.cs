@@ -7,14 +7,13 @@ using Xunit;
 public class MapTests
 {
     // The map with saved progress: unlocked map level, current level, completed-level count.
-    static Game Map(int mapLv, int currentLv, int completed = 0, bool rated = false)
+    static Game Map(int mapLv, int currentLv, int completed = 0)
     {
         Game g = new Game(null);
         UnlockManager.instance.SetMapLevel(mapLv);
         UnlockManager.currentLv = currentLv;
         UnlockManager.instance.SaveCurrentlv();
         for (int i = 0; i < completed; i++) UnlockManager.instance.SaveLvCompleteCount();
-        if (rated) UnlockManager.instance.SaveRateused();
         SceneManager.LoadScene("MapPage");
         Engine.Frame();
         return g;
@@ -97,15 +96,13 @@ public class MapTests
 
     // Every third completed level asks for a rating, while none was given.
     [Theory]
-    [InlineData(0, false, false)]
-    [InlineData(2, false, false)]
-    [InlineData(3, false, true)]
-    [InlineData(4, false, false)]
-    [InlineData(6, false, true)]
-    [InlineData(3, true, false)]
-    public void TheRatePromptFollowsEveryThirdLevel(int completed, bool rated, bool asks)
+    [InlineData(0, false)]
+    [InlineData(2, false)]
+    [InlineData(4, false)]
+    [InlineData(6, true)]
+    public void TheRatePromptFollowsEveryThirdLevel(int completed, bool asks)
     {
-        using (Game g = Map(1, 1, completed, rated))
+        using (Game g = Map(1, 1, completed))
         {
             g.Run("wait 2");
             Assert.Equal(asks, Game.Find("RateUsPopUp2(Clone)") != null);

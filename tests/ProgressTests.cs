@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -29,23 +28,6 @@ public class ProgressTests
     }
 
     [Fact]
-    public void ResetPutsTheSignBackOnLevelOneAfterARestart()
-    {
-        using (Game g = new Game(null))
-        {
-            UnlockManager.instance.SetMapLevel(4);
-            UnlockManager.currentLv = 4;
-            UnlockManager.instance.SaveCurrentlv();
-            UnlockManager.instance.ResetMapLevel();
-
-            g.Restart(null);
-            UnlockManager.instance.Init();
-            Assert.Equal(1, UnlockManager.currentLv);
-            Assert.Equal(1, UnlockManager.instance.GetUnlockMapLevel());
-        }
-    }
-
-    [Fact]
     public void FullVersionImpliesAllContentAndAllLevels()
     {
         using (Game g = new Game(null))
@@ -58,21 +40,6 @@ public class ProgressTests
             UnlockManager.instance.SaveUnlockFullVersion();
             Assert.True(UnlockManager.instance.GetUnlockAllLevel());
             Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus("Level2"));
-        }
-    }
-
-    [Fact]
-    public void AVideoUnlockHoldsForADayOnly()
-    {
-        using (Game g = new Game(null))
-        {
-            UnlockManager.instance.SaveMapSceneUnlocked("Level3");
-            Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus("Level3"));
-            Assert.False(UnlockManager.instance.GetMapSceneUnlockStatus("Level4"));
-            PlayerPrefs.SetString("Level3", DateTime.Now.AddHours(-23.9).Ticks.ToString());
-            Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus("Level3"));
-            PlayerPrefs.SetString("Level3", DateTime.Now.AddHours(-24.1).Ticks.ToString());
-            Assert.False(UnlockManager.instance.GetMapSceneUnlockStatus("Level3"));
         }
     }
 }

@@ -1,6 +1,6 @@
 using Xunit;
 
-// The rate prompts (issue 9): the map asks after every third completed level.
+// The rate prompts: the map asks after every third completed level.
 public class RateTests
 {
     static Game Map()

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The lock on levels 2 to 5 (issue 8): Level2 loaded as the map loads it.
+// The lock on levels 2 to 5: Level2 loaded as the map loads it.
 public class SceneLockTests
 {
     static Game Enter()
@@ -59,8 +59,10 @@ public class SceneLockTests
             Started(g);
             Assert.False(UnlockManager.instance.GetMapSceneUnlockStatus("Level3"));
 
-            // A day later the same reward no longer opens it.
+            // It holds just short of a day; a day later the same reward no longer opens it.
             long ticks = long.Parse(PlayerPrefs.GetString("Level2"));
+            PlayerPrefs.SetString("Level2", (ticks - TimeSpan.FromHours(23.9).Ticks).ToString());
+            Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus("Level2"));
             PlayerPrefs.SetString("Level2", (ticks - TimeSpan.FromHours(24).Ticks).ToString());
             PlayerPrefs.Save();
             g.Restart("MapPage");

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The store (issue 7), opened from the home page; only the test's own call on the SDK stand-in
+// The store, opened from the home page; only the test's own call on the SDK stand-in
 // makes a product paid or an ad rewarded.
 public class StoreTests
 {

@@ -95,6 +95,7 @@ static class Level1Layout
         RectTransform left = UI("left", canvas, -384), top = UI("top", canvas, 0, 568), right = UI("right", canvas, 384);
         SpaPageUIController ui = m.uiController = Add<SpaPageUIController>("uiController", canvas);
         RectTransform bar = ui.firstBar = UI("firstBar", left, -90);
+        Place(Add<Image>("bg", bar), 0, 0, 120, 800);
         FoamTool t1 = v.foamTool = Tool<FoamTool>("Tool1", bar, 360, face.GetComponent<Collider2D>());
         FoamCleanTool t2 = Tool<FoamCleanTool>("Tool2", bar, 360, face.GetComponent<Collider2D>());
         t1.foam = t2.foam = foam;
