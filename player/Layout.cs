@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -100,11 +101,12 @@ public static class Layout
         return mask;
     }
 
-    // A BasePopUp prefab: full-screen root, mask, then the animated panel "container".
+    // A BasePopUp prefab: full-screen root, mask, then the animated panel "container"; every
+    // graphic but the mask takes no taps while it animates.
     public static T Popup<T>(GameObject root) where T : BasePopUp
     {
         Full(root);
-        Mask(root);
+        root.AddComponent<AnimDisables>().mask = Mask(root);
         T p = root.AddComponent<T>();
         p.container = UI("container", root.transform);
         p.container.sizeDelta = new Vector2(640, 900);
@@ -205,5 +207,17 @@ public class ClipEvent : MonoBehaviour
             enabled = false;
             SendMessage(method, SendMessageOptions.DontRequireReceiver);
         }
+    }
+}
+
+// Stands in for a popup prefab's animDisables list: once the prefab is built, every graphic of the
+// popup that takes raycasts, but its mask.
+public class AnimDisables : MonoBehaviour
+{
+    public Graphic mask;
+
+    void Awake()
+    {
+        GetComponent<BasePopUp>().animDisables = GetComponentsInChildren<Graphic>(true).Where(g => g != mask && g.raycastTarget).ToArray();
     }
 }

@@ -91,7 +91,14 @@ public class Player
     public static Vector2 ScreenPoint(GameObject go)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
-        return new Vector2(p.x, p.y);
+        return OnScreen(new Vector2(p.x, p.y), go.name);
+    }
+
+    // A device has no pixel off the screen: a command there is refused.
+    static Vector2 OnScreen(Vector2 p, string name)
+    {
+        if (p.x < 0 || p.y < 0 || p.x >= Screen.width || p.y >= Screen.height) throw new ArgumentException("(" + name + " is off the screen)");
+        return p;
     }
 
     // What the EventSystem's raycast hits at NAME's point; said when it is not NAME (covered, or
@@ -127,7 +134,7 @@ public class Player
         string[] xy = target.Split(',');
         float x, y;
         if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
-            && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) to = new Vector2(x, y);
+            && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) to = OnScreen(new Vector2(x, y), target);
         else to = ScreenPoint(Need(target));
         GameObject ui = Hit(go, from);
         Engine.PointerDown(from);

@@ -17,7 +17,7 @@ public class Level1Tests
     static readonly string[] Mask = { "drag Tool3 drug", "wait 1", "drag mask1 mask1 3", "drag mask2 mask2 3", "drag mask3 mask3 3", "drag mask4 mask4 3", "wait 1" };
     static readonly string[] Brows = { "drag Tool4 brow1 6", "drag Tool4 brow2 6", "drag Tool4 brow3 6", "wait 1" };
     static readonly string[] Pimples = Enumerable.Range(1, 4).SelectMany(i => new[] { "drag Tool5 pimple" + i, "wait 1", "pinch lens", "wait 1.5" })
-        .Concat(new[] { "wait 1.5", "drag Tool6 mark_1", "drag Tool6 mark_2", "drag Tool6 mark_3", "drag Tool6 mark_4", "wait 1",
+        .Concat(new[] { "wait 1.5", "drag Tool6 mark_1", "wait 0.5", "drag Tool6 mark_2", "wait 0.5", "drag Tool6 mark_3", "wait 0.5", "drag Tool6 mark_4", "wait 1",
             "drag p1 p1 1.6", "drag p2 p2 1.6", "drag p3 p3 1.6", "drag p4 p4 1.6", "wait 1" }).ToArray();
     static readonly string[] Plaster = { "drag Tool7 mustache", "wait 3", "tap paster", "wait 2" };
 
@@ -97,8 +97,8 @@ public class Level1Tests
             g.Run("tap btnSkip", "wait 4");
             g.Run(OpenWater);
             Assert.NotNull(Game.Find("WaterPopup(Clone)"));
-            // Before the fruits are in: Start, the blender, the milk and the spoon do nothing.
-            List<string> early = g.Run("tap startBtn", "drag Jiqi Wan", "drag milk Wan", "drag Shaozi Wan 3", "wait 1");
+            // Before the fruits are in: Start, the blender and the milk do nothing (the spoon is still off the screen).
+            List<string> early = g.Run("tap startBtn", "drag Jiqi Wan", "drag milk Wan", "wait 1");
             Assert.DoesNotContain(early, l => l.StartsWith("play: effect/") || l.StartsWith("particles:") || l.StartsWith("animation:"));
 
             // Three fruits go in; a fourth does not.

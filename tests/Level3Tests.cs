@@ -45,6 +45,8 @@ public class Level3Tests
     {
         using (Game g = Play())
         {
+            // btnNext waits above the screen until the level is done: a tap there does nothing.
+            Assert.Equal(new[] { "> tap btnNext", "(btnNext is off the screen)" }, g.Run("tap btnNext"));
             g.Run("drag hairTool hairZone 10", "wait 1");
             Assert.Equal("Level3/hair/5.png", Page.gameViewController.hairs[0].GetComponent<SpriteRenderer>().sprite.name);
             Assert.True(Page.STEP_1);

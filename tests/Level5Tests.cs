@@ -79,7 +79,9 @@ public class Level5Tests
             g.Run("tap btnYes", "wait 22");
             Assert.Equal("2 2 0", TextOf("serenaText"));
             Assert.Equal("1 9 0", TextOf("reginaText"));
-            g.Run("tap top/btnNext", "wait 4", "drag pic1 100,568", "wait 1", "drag pic2 100,568", "wait 16");
+            g.Run("tap top/btnNext", "wait 4", "drag pic1 100,568", "wait 1", "drag pic2 100,568", "wait 9");
+            Assert.Matches("^And I[^.]+$", TextOf("preText"));
+            g.Run("wait 7");
             Assert.EndsWith("I feel great being the new Serena. ", TextOf("preText"));
             g.Run("wait 18");
             Assert.Equal("XOXO GOSSIP GIRL", TextOf("nextStory/text"));

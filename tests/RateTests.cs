@@ -19,7 +19,8 @@ public class RateTests
     {
         using (Game g = Map())
         {
-            g.Run("tap btnRateus", "tap btnRateus", "wait 1");
+            // Not now, tapped while the popup closes, is not taken.
+            g.Run("tap btnRateus", "tap btnNotNow", "wait 1");
             Assert.Single(g.Lines, l => l == "rate page opened");
             Assert.True(UnlockManager.instance.GetRateused());
             Assert.Null(Game.Find("RateUsPopUp2(Clone)"));

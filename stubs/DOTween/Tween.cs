@@ -13,7 +13,9 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal object target;
-        internal float delay, elapsedDelay, duration, pos;
+        internal float delay, duration, pos;
+        // The frame it was made in: its time is counted in whole frames of the engine's clock, as waits are.
+        internal readonly int born = Time.frameCount;
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease;
@@ -80,17 +82,14 @@ namespace DG.Tweening
             if (complete && !was) Fire(onComplete);
         }
 
-        internal void Tick(float dt)
+        internal void Tick()
         {
             locked = true;
             if (Gone(target)) { DoKill(false); return; }
-            if (elapsedDelay < delay)
-            {
-                elapsedDelay += dt;
-                if (elapsedDelay < delay) return;
-                dt = elapsedDelay - delay;
-            }
-            Goto(pos + dt);
+            // With the waits' tolerance, so a tween and a wait of the same length end in the same frame.
+            double t = (Time.frameCount - born) * (double)Time.deltaTime + 1e-6 - delay;
+            if (t < 0) return;
+            Goto((float)t);
             if (complete) DoKill(false);
         }
 
@@ -146,7 +145,7 @@ namespace DG.Tweening
                 time += t.delay;
                 t.parent = this;
                 t.locked = true;
-                t.delay = t.elapsedDelay = 0;
+                t.delay = 0;
                 if (t.loops < 0) t.loops = 1;
                 duration = Math.Max(duration, time + t.Full);
             }
@@ -239,8 +238,7 @@ namespace DG.Tweening
 
         static void Update()
         {
-            float dt = Time.deltaTime;
-            foreach (var t in tweens.ToArray()) if (t.active) t.Tick(dt);
+            foreach (var t in tweens.ToArray()) if (t.active) t.Tick();
         }
 
         internal static T Add<T>(T t) where T : Tween
