@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Paints on the CPU into renderTexture (shown through canvasMat): a round brush stamps
-/// sourceTexture (white when none) or erases; no shader runs. The canvas covers the RectTransform's
-/// rect, or width/100 x height/100 local units on a plain transform (100 canvas pixels a unit).
+/// Paints on the CPU into renderTexture (shown through canvasMat): a round brush paints or erases,
+/// and where it painted the canvas shows the current sourceTexture (white when none), so a new
+/// source shows at once; ClickDraw's stamps keep their colours. No shader runs. The canvas covers
+/// the RectTransform's rect, or width/100 x height/100 local units on a plain transform (100 canvas
+/// pixels a unit).
 /// </summary>
 public class RenderTexturePainter : MonoBehaviour
 {
@@ -28,6 +30,9 @@ public class RenderTexturePainter : MonoBehaviour
     Texture2D m_buffer;
     Color32[] m_pixels;
     bool[] m_painted;
+    // Painted by the brush: the pixel shows the current source rather than m_pixels.
+    bool[] m_showsSource;
+    Texture2D m_shownSource;
     bool m_stroke;
     Vector2 m_last;
 
@@ -37,6 +42,7 @@ public class RenderTexturePainter : MonoBehaviour
         m_buffer = new Texture2D(width, height, TextureFormat.ARGB32, false);
         m_pixels = new Color32[width * height];
         m_painted = new bool[width * height];
+        m_showsSource = new bool[width * height];
         canvasMat = new Material(Shader.Find("Painter/Canvas"));
         canvasMat.mainTexture = renderTexture;
         penMat = new Material(Shader.Find("Painter/Pen"));
@@ -100,7 +106,7 @@ public class RenderTexturePainter : MonoBehaviour
         int sw, sh;
         if (src)
         {
-            sp = src.m_pixels;
+            sp = src.Shown();
             sm = src.m_painted;
             sw = src.width;
             sh = src.height;
@@ -114,6 +120,7 @@ public class RenderTexturePainter : MonoBehaviour
             sw = tex.width;
             sh = tex.height;
         }
+        Color32[] shown = dst.Shown();
         Vector2 c = dst.ToCanvas(screenPos, cam);
         int x0 = Mathf.RoundToInt(c.x - sw * scale / 2), y0 = Mathf.RoundToInt(c.y - sh * scale / 2);
         for (int y = Mathf.Max(0, y0); y < Mathf.Min(dst.height, y0 + (int)(sh * scale)); y++)
@@ -124,11 +131,12 @@ public class RenderTexturePainter : MonoBehaviour
                 if (sm != null ? !sm[s] : sp[s].a == 0)
                     continue;
                 int i = y * dst.width + x;
-                Color a = sp[s], b = dst.m_pixels[i];
+                Color a = sp[s], b = shown[i];
                 Color o = Color.Lerp(b, a, a.a);
                 o.a = a.a + b.a * (1 - a.a);
                 dst.m_pixels[i] = o;
                 dst.m_painted[i] = true;
+                dst.m_showsSource[i] = false;
             }
         }
         dst.Push();
@@ -140,6 +148,7 @@ public class RenderTexturePainter : MonoBehaviour
             return;
         Array.Clear(m_pixels, 0, m_pixels.Length);
         Array.Clear(m_painted, 0, m_painted.Length);
+        Array.Clear(m_showsSource, 0, m_showsSource.Length);
         Push();
     }
 
@@ -198,20 +207,38 @@ public class RenderTexturePainter : MonoBehaviour
         if (mask && mask.width > 0 && mask.GetPixel(x * mask.width / width, y * mask.height / height).a <= 0)
             return;
         int i = y * width + x;
-        m_painted[i] = !erase;
-        if (erase)
-            m_pixels[i] = new Color32(0, 0, 0, 0);
-        else if (sourceTexture && sourceTexture.width > 0)
-            m_pixels[i] = sourceTexture.GetPixel(x * sourceTexture.width / width, y * sourceTexture.height / height);
-        else
-            m_pixels[i] = new Color32(255, 255, 255, 255);
+        m_painted[i] = m_showsSource[i] = !erase;
+        m_pixels[i] = new Color32(0, 0, 0, 0);
+    }
+
+    // The canvas as it shows: brush-painted pixels in the current source, the rest as kept.
+    Color32[] Shown()
+    {
+        Color32[] shown = (Color32[])m_pixels.Clone();
+        bool source = sourceTexture && sourceTexture.width > 0;
+        for (int i = 0; i < shown.Length; i++)
+        {
+            if (!m_showsSource[i])
+                continue;
+            int x = i % width, y = i / width;
+            shown[i] = source ? sourceTexture.GetPixel(x * sourceTexture.width / width, y * sourceTexture.height / height) : new Color32(255, 255, 255, 255);
+        }
+        return shown;
     }
 
     void Push()
     {
-        m_buffer.SetPixels32(m_pixels);
+        m_shownSource = sourceTexture;
+        m_buffer.SetPixels32(Shown());
         m_buffer.Apply();
         Graphics.Blit(m_buffer, renderTexture);
+    }
+
+    // A source set after painting shows from the next frame.
+    void Update()
+    {
+        if (isInited && sourceTexture != m_shownSource)
+            Push();
     }
 
     void OnDestroy()

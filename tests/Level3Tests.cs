@@ -53,6 +53,11 @@ public class Level3Tests
             g.Run(Hair.Skip(2).ToArray());
             Assert.True(Page.STEP_2);
             Assert.True(Page.gameViewController.hair.PaintedRatio() >= 0.4f);
+            // A colour picked after the highlight is complete shows in every pixel of it.
+            g.Run("drag hairColorTool hairLightZone", "wait 5", "tap icon_2", "wait 1");
+            RenderTexture hair = Page.gameViewController.hair.renderTexture;
+            Assert.All(hair.pixels, p => Assert.Equal(new Color(200 / 255f, 60 / 255f, 60 / 255f, 1), p));
+            g.Run("tap btnBack", "wait 2");
             g.Run(Eye);
             g.Run("tap btnClose", "wait 1");
             Assert.True(Page.STEP_3);
@@ -97,7 +102,7 @@ public class Level3Tests
     }
 
     [Fact]
-    public void TheLipStrokeIsStampedOnlyOnRelease()
+    public void TheLipStrokeIsStampedOnReleaseAndKeepsItsColour()
     {
         using (Game g = Play())
         {
@@ -112,13 +117,14 @@ public class Level3Tests
             Engine.Frame();
             // Canvas pixel 75,30 is the centre; 40 screen pixels right is 20 canvas pixels.
             Assert.Equal(red, Pixel(temp, 95, 30));
-            Assert.NotEqual(red, Pixel(kept, 95, 30));
             Engine.PointerUp();
             Engine.Frame();
+            Assert.Equal(0, Pixel(temp, 95, 30).a);
+            // The kept canvas shows the next colour picked, but for the stamped stroke.
+            g.Run("tap lipstick_1", "wait 0.5");
             Assert.Equal(red, Pixel(kept, 95, 30));
             Assert.Equal(red, Pixel(kept, 75, 30));
-            Assert.NotEqual(red, Pixel(kept, 5, 5));
-            Assert.Equal(0, Pixel(temp, 95, 30).a);
+            Assert.Equal(new Color(240 / 255f, 100 / 255f, 130 / 255f, 1), Pixel(kept, 5, 5));
             g.Run("tap btnClose", "wait 2");
             Assert.Same(popup.lisptickPaint.canvasMat, Page.gameViewController.quad.material);
         }

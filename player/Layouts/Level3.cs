@@ -102,7 +102,7 @@ static class Level3Layout
             p.stick = Add<SpriteRenderer>("stick", p.eyeContainer);
             p.eyelash = Add<SpriteRenderer>("eyelash", p.eyeContainer);
             p.deco = Add<SpriteRenderer>("deco", p.eyeContainer);
-            p.secondContent = UI("secondContent", c, 0, -250);
+            p.secondContent = BarHolder(c);
             p.eyeShadowIcon = Bar("eyeShadowIcon", c, true, 3, "eyeshadow", p.ChangeEyeshadowColor);
             p.eyeshadowStickercolorIcons = Bar("eyeshadowStickercolorIcons", c, true, 3, "stick", p.ChangeEyeStickColor);
             p.eyelashIcons = Bar("eyelashIcons", c, true, 5, "eyelash", p.ChangeEyelash);
@@ -134,7 +134,7 @@ static class Level3Layout
             p.templisptickPaint = Painter("templisptickPaint", p.mouthContainer, 0, 0, 150, 60);
             p.mouthSitck = Add<SpriteRenderer>("mouthSitck", p.mouthContainer);
             p.mouthSitck.gameObject.AddComponent<BoxCollider2D>();
-            p.secondContent = UI("secondContent", c, 0, -250);
+            p.secondContent = BarHolder(c);
             p.lisptickIcon = Bar("lisptickIcon", c, true, 3, "lipstick", p.ChangeLipstickColor);
             p.stickercolorIcons = Bar("stickercolorIcons", c, true, 3, "gloss", p.ChangeMouthstickColor);
             // Item 8 takes the sticker off.
@@ -166,6 +166,13 @@ static class Level3Layout
         Add<Image>("hand", tip).raycastTarget = false;
         tip.gameObject.SetActive(false);
         return tip;
+    }
+
+    // The popup's bar holder: the popup puts it at anchored (0, 0), which the scene anchors to the
+    // panel's bottom edge, clear of the brush's reach from the painting area.
+    static RectTransform BarHolder(RectTransform panel)
+    {
+        return UI("secondContent", UI("bottom", panel, 0, -250));
     }
 
     static SpriteRenderer Sr(string name, Transform parent, float x, float y)
