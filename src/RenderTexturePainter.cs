@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Paints on the CPU into renderTexture (shown through canvasMat): a round brush paints or erases,
-/// and where it painted the canvas shows the current sourceTexture (white when none), so a new
-/// source shows at once; ClickDraw's stamps keep their colours. No shader runs. The canvas covers
+/// and where it painted the canvas shows the current sourceTexture (white when none), a new source
+/// from the next frame; ClickDraw's stamps keep their colours. No shader runs. The canvas covers
 /// the RectTransform's rect, or width/100 x height/100 local units on a plain transform (100 canvas
 /// pixels a unit).
 /// </summary>
@@ -30,7 +30,7 @@ public class RenderTexturePainter : MonoBehaviour
     Texture2D m_buffer;
     Color32[] m_pixels;
     bool[] m_painted;
-    // Painted by the brush: the pixel shows the current source rather than m_pixels.
+    // Painted by the brush: the pixel follows the source; m_pixels holds it in m_shownSource.
     bool[] m_showsSource;
     Texture2D m_shownSource;
     bool m_stroke;
@@ -106,7 +106,7 @@ public class RenderTexturePainter : MonoBehaviour
         int sw, sh;
         if (src)
         {
-            sp = src.Shown();
+            sp = src.m_pixels;
             sm = src.m_painted;
             sw = src.width;
             sh = src.height;
@@ -120,7 +120,6 @@ public class RenderTexturePainter : MonoBehaviour
             sw = tex.width;
             sh = tex.height;
         }
-        Color32[] shown = dst.Shown();
         Vector2 c = dst.ToCanvas(screenPos, cam);
         int x0 = Mathf.RoundToInt(c.x - sw * scale / 2), y0 = Mathf.RoundToInt(c.y - sh * scale / 2);
         for (int y = Mathf.Max(0, y0); y < Mathf.Min(dst.height, y0 + (int)(sh * scale)); y++)
@@ -131,7 +130,7 @@ public class RenderTexturePainter : MonoBehaviour
                 if (sm != null ? !sm[s] : sp[s].a == 0)
                     continue;
                 int i = y * dst.width + x;
-                Color a = sp[s], b = shown[i];
+                Color a = sp[s], b = dst.m_pixels[i];
                 Color o = Color.Lerp(b, a, a.a);
                 o.a = a.a + b.a * (1 - a.a);
                 dst.m_pixels[i] = o;
@@ -208,37 +207,35 @@ public class RenderTexturePainter : MonoBehaviour
             return;
         int i = y * width + x;
         m_painted[i] = m_showsSource[i] = !erase;
-        m_pixels[i] = new Color32(0, 0, 0, 0);
+        m_pixels[i] = erase ? new Color32(0, 0, 0, 0) : SourceAt(x, y);
     }
 
-    // The canvas as it shows: brush-painted pixels in the current source, the rest as kept.
-    Color32[] Shown()
+    Color32 SourceAt(int x, int y)
     {
-        Color32[] shown = (Color32[])m_pixels.Clone();
-        bool source = sourceTexture && sourceTexture.width > 0;
-        for (int i = 0; i < shown.Length; i++)
-        {
-            if (!m_showsSource[i])
-                continue;
-            int x = i % width, y = i / width;
-            shown[i] = source ? sourceTexture.GetPixel(x * sourceTexture.width / width, y * sourceTexture.height / height) : new Color32(255, 255, 255, 255);
-        }
-        return shown;
+        if (sourceTexture && sourceTexture.width > 0)
+            return sourceTexture.GetPixel(x * sourceTexture.width / width, y * sourceTexture.height / height);
+        return new Color32(255, 255, 255, 255);
     }
 
     void Push()
     {
-        m_shownSource = sourceTexture;
-        m_buffer.SetPixels32(Shown());
+        m_buffer.SetPixels32(m_pixels);
         m_buffer.Apply();
         Graphics.Blit(m_buffer, renderTexture);
     }
 
-    // A source set after painting shows from the next frame.
+    // A source set after painting shows from the next frame, in every pixel the brush painted.
     void Update()
     {
-        if (isInited && sourceTexture != m_shownSource)
-            Push();
+        if (!isInited || sourceTexture == m_shownSource)
+            return;
+        m_shownSource = sourceTexture;
+        for (int i = 0; i < m_pixels.Length; i++)
+        {
+            if (m_showsSource[i])
+                m_pixels[i] = SourceAt(i % width, i / width);
+        }
+        Push();
     }
 
     void OnDestroy()
