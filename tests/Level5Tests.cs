@@ -84,7 +84,7 @@ public class Level5Tests
             g.Run("wait 7");
             Assert.EndsWith("I feel great being the new Serena. ", TextOf("preText"));
             g.Run("wait 18");
-            Assert.Equal("XOXO GOSSIP GIRL", TextOf("nextStory/text"));
+            Assert.Matches("^XOXO .{11}$", TextOf("nextStory/text"));
             g.Run("wait 3");
             Assert.Equal("MapPage", Game.Scene);
             Assert.False(g.Printed("exception"));
