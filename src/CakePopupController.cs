@@ -189,7 +189,7 @@ public class CakePopupController : BasePopUp
     IEnumerator Complete()
     {
         topParts.DOScale(1.2f, 1f);
-        topParts.DOLocalMoveY(topParts.position.y - 100, 1f);
+        topParts.DOLocalMoveY(topParts.localPosition.y - 100, 1f);
 
         yield return new WaitForSeconds(0.5f);
         DecoratePageManager.Instance.quanpingsmallParticle.transform.position = Vector3.up;

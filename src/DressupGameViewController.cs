@@ -92,10 +92,8 @@ public class DressupGameViewController : BaseView {
 				for (int i = 0; i < steps.childCount; i++) {
 					Transform step = steps.GetChild (i);
 					step.gameObject.SetActive (false);
-					// This runs once per step child, so Tool1Complete is subscribed several times;
-					// it removes only one subscription per call.
-					tool.drager.OnTweenOverAction += Tool1Complete;
 				}
+				tool.drager.OnTweenOverAction += Tool1Complete;
 			} else {
 				// The block layer stays up through the 0.8 s blink and is removed when the tool
 				// has been sent back and the next marker is queued.
@@ -235,7 +233,7 @@ public class DressupGameViewController : BaseView {
 	/// <param name="worldGo">存在于世界坐标中的游戏对象</param>
 	public static Vector3 WorldToUIPoint(Canvas canvas, Transform worldGo){
 		//World->Screen
-		Vector3 screenPoint = Camera.main.WorldToScreenPoint(new Vector3(-0.59f, -0.77f, 0f));
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(worldGo.position);
 		//Screen->World
 		Vector3 worldPoint = canvas.worldCamera.ScreenToWorldPoint(screenPoint);
 		//World->UGUI

@@ -121,6 +121,7 @@ public class GlassPopupCtr : MonoBehaviour
         seq.AppendCallback(delegate() {
             this.gameObject.GetComponent<Transform>().DOScale(Vector3.one, 0.3f);
         });
+        seq.AppendInterval(0.3f);
         seq.AppendCallback(delegate() {
             BlockLayer.Remove(0f);
             Input.multiTouchEnabled = true;

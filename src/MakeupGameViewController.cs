@@ -215,6 +215,7 @@ public class MakeupGameViewController : BaseView
 
     void OnColorHairToolTweenBack(UGUIDrag drager)
     {
+        drager.OnTweenOverAction -= OnColorHairToolTweenBack;
         BlockLayer.Remove(0f);
 		MakeupPageManager.Instance.uiController.ShowSecondBar(MakeupPageManager.Instance.uiController.colorHairIcons);
     }

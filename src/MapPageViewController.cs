@@ -60,7 +60,7 @@ public class MapPageViewController : MonoBehaviour {
             // the sparkle.
             Transform lv = roadLvs.GetChild(m_CurrentUnlockMap - 1);
             lv.GetComponent<Collider2D>().enabled = false;
-            lv.GetComponent<SpriteRenderer>().color = new Color(120, 120, 120);
+            lv.GetComponent<SpriteRenderer>().color = new Color(120 / 255f, 120 / 255f, 120 / 255f);
         }
     }
 

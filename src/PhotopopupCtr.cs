@@ -73,7 +73,7 @@ public class PhotopopupCtr : BasePopUp
         // Set before the request so the permission result finds it; assigning replaces any
         // callback left by an earlier popup.
         PluginManager.Instance.OnPermissionAction = (value, code)=> {
-            if(value == true)
+            if(value == true && m_bytes != null)
             {
                 PluginManager.Instance.sharePlugin.SaveImage("Gossip Girl 3", m_bytes, m_bytes.Length);
             }

@@ -597,6 +597,7 @@ public class SpaPageViewController : BaseView
         int index = int.Parse(tool.currentCollider.name.Substring(tool.currentCollider.name.LastIndexOf("_") + 1));
         anneCream.Find("p" + index).gameObject.SetActive(true);
         m_pimplesMarks.Add(anneCream.Find("p" + index).GetChild(0).transform);
+        StopCoroutine("PimplemarksHandtip");
         StartCoroutine("PimplemarksHandtip");
         // The collider is destroyed so the same mark cannot be counted twice.
         Destroy(tool.currentCollider.gameObject);

@@ -284,8 +284,8 @@ public class WaterPopupController : BasePopUp
         m_index++;
         if (m_index == 4)
         {
-            gaizi.gameObject.SetActive(true);
-            startBtn.GetComponent<Button>().enabled = true;
+            gaizi.gameObject.SetActive(false);
+            startBtn.GetComponent<Button>().enabled = false;
             CancelInvoke("DoMilkAction");
             m_index = 0;
         }

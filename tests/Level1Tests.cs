@@ -110,6 +110,8 @@ public class Level1Tests
             Assert.Contains("play: effect/blender", g.Run("tap startBtn", "wait 3.5"));
             Assert.Contains("play: effect/milk", g.Run("drag Jiqi Wan", "wait 3.5"));
             Assert.Contains("play: effect/milk", g.Run("drag milk Wan", "wait 3.5"));
+            // Once the milk is in, Start does not blend again.
+            Assert.DoesNotContain(g.Run("tap startBtn", "wait 1"), l => l.Contains("effect/blender"));
             g.Run("drag Shaozi Wan 5.5", "wait 1");
             // An empty spoon over the jar does nothing.
             Assert.DoesNotContain(g.Run("drag Shaozi Bottle", "wait 1"), l => l.Contains("UI/shiny"));

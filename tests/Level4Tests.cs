@@ -124,7 +124,10 @@ public class Level4Tests
             Assert.False(p.topParts.GetChild(0).gameObject.activeSelf);
             Cake(g, 4, 6);
             Assert.True(p && !M.STEP_7);
+            float y = p.topParts.localPosition.y;
             Cake(g, 7, 7);
+            // The finished cake sinks 100 below where it stood in its popup.
+            Assert.Equal(y - 100, p.topParts.localPosition.y, 3);
             g.Run("wait 2");
             Assert.False(p);
             Assert.True(M.STEP_7 && V.cake.gameObject.activeSelf);
