@@ -51,7 +51,7 @@ public class DecorateCheckListPopup : BasePopUp
     {
         base.OnStart();
         var lv = UnlockManager.currentLv;
-        string path = string.Format("Level{0}/book.png", (object)lv);
+        string path = string.Format("Level{0}/book.png", lv);
         bg.sprite = loadedSprite[path];
     }
 

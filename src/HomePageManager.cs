@@ -22,8 +22,8 @@ public class HomePageManager : GamePageManager
     {
         // Materials are shared assets, so assigning the texture here changes every renderer using
         // them.
-        logoMat.mainTexture = (Texture)loadedTexture2D["HomePage/logo.png"];
-        modelMat.mainTexture = (Texture)loadedTexture2D["HomePage/model.png"];
+        logoMat.mainTexture = loadedTexture2D["HomePage/logo.png"];
+        modelMat.mainTexture = loadedTexture2D["HomePage/model.png"];
 
         // Play starts shrunk, turned 90 degrees and unclickable until ShowAnim finishes, so it
         // cannot be pressed before it appears.

@@ -65,7 +65,7 @@ public class ShoesPopup : BasePopUp {
 		// m_index counts drops immediately, so the close button is disabled on the last drop
 		// before its animation finishes.
 		if (m_index == bottomPartsPoints.childCount) {
-			closeBtn.GetComponent<UITouchScale> ().enabled = false;
+			closeBtn.enabled = false;
 		}
 		var part = tool.transform;
 		var dest = tool.currentCollider.transform;

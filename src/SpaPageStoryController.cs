@@ -26,7 +26,7 @@ public class SpaPageStoryController : BaseView
     {
         m_index = 0;
         delayTime = 0f;
-        serenaMat.mainTexture = (Texture)loadedTexture2D["Level1/skeleton.png"];
+        serenaMat.mainTexture = loadedTexture2D["Level1/skeleton.png"];
     }
 
     public void StartStory()

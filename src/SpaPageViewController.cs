@@ -371,7 +371,7 @@ public class SpaPageViewController : BaseView
                 m_maskMarks.Add(obj.GetChild(0).transform);
             }
 
-            tool3Sp.GetComponent<Image>().sprite = Resources.Load("tool3_11", typeof(Sprite)) as Sprite;
+            tool3Sp.sprite = Resources.Load("tool3_11", typeof(Sprite)) as Sprite;
             tool.onToolEnd.Invoke();
             tool.drager.BackPosition();
             tool.SetDragEnable(false);
@@ -491,7 +491,7 @@ public class SpaPageViewController : BaseView
     public void DrungWaterComplete()
     {
         
-        tool3Sp.GetComponent<Image>().sprite = Resources.Load("tool3_1", typeof(Sprite)) as Sprite;
+        tool3Sp.sprite = Resources.Load("tool3_1", typeof(Sprite)) as Sprite;
         SpaPageManager.Instance.togetherParticle.transform.position = new Vector3(0.71f, 1.7f, 0);
         SpaPageManager.Instance.togetherParticle.Play();
         AudioManager.Instance.PlaySoundEffect("UI/shiny");
@@ -536,7 +536,7 @@ public class SpaPageViewController : BaseView
         x = -pos.x;
         y = -pos.y;
 
-        glassPopup.GetComponent<Transform>().transform.localPosition = m_curPimple.transform.localPosition + new Vector3(0.327f, 0.56f, 0);
+        glassPopup.transform.localPosition = m_curPimple.transform.localPosition + new Vector3(0.327f, 0.56f, 0);
 
         glassPopup.gameObject.SetActive(true);
         glassPopup.OnShow();
@@ -656,6 +656,6 @@ public class SpaPageViewController : BaseView
     {
         drager.OnTweenOverAction -= MarksToolBack;
         // Disables further dragging once all four marks are placed.
-        drager.GetComponent<UGUIDrag>().enabled = false;
+        drager.enabled = false;
     }
 }

@@ -556,7 +556,7 @@ public class WaterPopupController : BasePopUp
 
     public void ShaoziBack2(UGUIDrag drager)
     {
-        drager.GetComponent<UGUIDrag>().enabled = false;
+        drager.enabled = false;
         drager.OnTweenOverAction -= ShaoziBack2;
         bottle.GetComponent<Animator>().Play("bottleAnimr");
         drager.GetComponent<Transform>().DOLocalMoveX(680.4f, 0.3f);
