@@ -178,8 +178,7 @@ public class MakeupEyePopupController : BasePopUp
 
 	public void ChangeEyelash (GameObject go)
 	{
-		int index;
-		index = int.Parse(go.name.Substring(go.name.LastIndexOf("_") + 1))+1;
+		int index = int.Parse(go.name.Substring(go.name.LastIndexOf("_") + 1))+1;
 		StartCoroutine (LoadSpriteAndReplace (string.Format ("Level3/eyelash/{0}.png", index), eyelash));
 		cur_eyelashItem = go.GetComponent<RectTransform>();
 		GamePageManager.gamePageInstance.SetSounds (new string[] {
@@ -193,8 +192,7 @@ public class MakeupEyePopupController : BasePopUp
 
 	public void ChangeDeco (GameObject go)
 	{
-		int index;
-		index = int.Parse(go.name.Substring(go.name.LastIndexOf("_") + 1))+1;
+		int index = int.Parse(go.name.Substring(go.name.LastIndexOf("_") + 1))+1;
 		StartCoroutine (LoadSpriteAndReplace (string.Format ("Level3/eyelashDeco/{0}.png", index), deco));
 		GamePageManager.gamePageInstance.SetSounds (new string[] {
 			"lv1/good_job",

@@ -24,8 +24,7 @@ public class MapPageManager : GamePageManager
 	/// </summary>
 	protected override void OnLoadingRemoved ()
 	{
-		bool showAD = DataManger.instance.ShowAD; 
-		if(!showAD)
+		if(!DataManger.instance.ShowAD)
         {
             DataManger.instance.ShowAD = true;
             ModuleManager.Instance.EnterModule("comb1.0_map", false);

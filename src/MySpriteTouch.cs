@@ -35,9 +35,8 @@ public class MySpriteTouch : MonoBehaviour
     /// </summary>
     public void OnPointerMoveHandler()
     {
-        Collider2D[] collider2Ds = null;
         // Only colliders whose z lies within plus or minus raycastDepth are found.
-        collider2Ds = Physics2D.OverlapPointAll(rayCastCamera.ScreenToWorldPoint(Input.mousePosition), layerMask, -raycastDepth, raycastDepth);
+        Collider2D[] collider2Ds = Physics2D.OverlapPointAll(rayCastCamera.ScreenToWorldPoint(Input.mousePosition), layerMask, -raycastDepth, raycastDepth);
         if (collider2Ds != null && collider2Ds.Length > 0)
         {
             // Sent to every component on this object; DontRequireReceiver avoids errors when none

@@ -47,8 +47,7 @@ public class ScenLockedController : MonoBehaviour
 
     private void ShowVideoAlert()
     {
-        string popupPath = "MiniIapPopup";
-        var go = Instantiate<Transform>(Resources.Load<Transform>(popupPath));
+        var go = Instantiate<Transform>(Resources.Load<Transform>("MiniIapPopup"));
         go.SetParent(this.transform.parent);
         go.localScale = Vector3.one;
         go.localPosition = Vector3.zero;

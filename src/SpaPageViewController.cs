@@ -591,7 +591,6 @@ public class SpaPageViewController : BaseView
         m_marksCount++;
         tool.SetDragEnable(false);
         tool.drager.BackPosition();
-        string mark = tool.name;
         // Takes the number after the last underscore in the collider's name, so "mark_3" selects
         // "p3". A name without a numeric suffix makes int.Parse throw.
         int index = int.Parse(tool.currentCollider.name.Substring(tool.currentCollider.name.LastIndexOf("_") + 1));

@@ -83,14 +83,11 @@ public class StageStoryViewCtr : BaseView
     /// </summary>
     public string GetScoreFromInteger(int score)
     {
-        string result = "0 0 0";
         int m = score % 10;
         int n = (score / 10) % 10;
         int o = (score / 100);
 
-        result = string.Format("{0} {1} {2}", o, n, m);
-
-        return result;
+        return string.Format("{0} {1} {2}", o, n, m);
     }
 
     public void OnClickNext()

@@ -210,8 +210,7 @@ public class StoryPageManager : GamePageManager {
                 tex.wrapMode = TextureWrapMode.Clamp;
                 // The sprite rect is fixed at 768 by 1136, so background images must be at least
                 // that size.
-                Sprite spr = Sprite.Create(tex, new Rect(0f, 0f, 768f, 1136f), Vector2.zero);
-                sr.sprite = spr;
+                sr.sprite = Sprite.Create(tex, new Rect(0f, 0f, 768f, 1136f), Vector2.zero);
                 tex.name = url;
                 if (callBack != null) callBack(tex);
             } else {
