@@ -126,12 +126,12 @@ public class MakeupEyePopupController : BasePopUp
 				// temp canvas is merged into the main texture via ClickDraw and cleared; the blend
 				// values are restored so the merge uses the normal blend.
 				eyeshadowPaint.isErase = true; 
-				tempeyeshadowPaint.canvasMat.SetFloat ("_BlendSrc", 5f);
-				tempeyeshadowPaint.canvasMat.SetFloat ("_BlendDst", 10f);
+				tempeyeshadowPaint.canvasMat.SetFloat ("_BlendSrc", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
+				tempeyeshadowPaint.canvasMat.SetFloat ("_BlendDst", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
 				eyeshadowPaint.Drawing (Input.mousePosition);
 				tempeyeshadowPaint.Drawing ( Input.mousePosition);
-				tempeyeshadowPaint.canvasMat.SetFloat ("_BlendSrc", 1f);
-				tempeyeshadowPaint.canvasMat.SetFloat ("_BlendDst", 0f);
+				tempeyeshadowPaint.canvasMat.SetFloat ("_BlendSrc", (int)UnityEngine.Rendering.BlendMode.One);
+				tempeyeshadowPaint.canvasMat.SetFloat ("_BlendDst", (int)UnityEngine.Rendering.BlendMode.Zero);
 				eyeshadowPaint.isErase = false;
 
 					eyeshadowPaint.ClickDraw (Camera.main.WorldToScreenPoint (tempeyeshadowPaint.transform.position), Camera.main, eyeshadowPaint.renderTexture, 1, tempeyeshadowPaint.canvasMat);

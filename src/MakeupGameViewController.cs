@@ -408,8 +408,8 @@ public class MakeupGameViewController : BaseView
         rightEyeshadow.canvasMat.mainTexture = ctr.eyeshadowPaint.canvasMat.mainTexture;
 
         // Same blend source value on both sides so they render alike.
-        leftEyeShadow.canvasMat.SetFloat("_BlendSrc", 5);
-        rightEyeshadow.canvasMat.SetFloat("_BlendSrc", 5);
+        leftEyeShadow.canvasMat.SetFloat("_BlendSrc", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
+        rightEyeshadow.canvasMat.SetFloat("_BlendSrc", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
 
         leftEyeShadow.maskTexture = ctr.eyeshadowPaint.maskTexture;
         rightEyeshadow.maskTexture = ctr.eyeshadowPaint.maskTexture;
