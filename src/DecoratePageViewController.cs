@@ -32,7 +32,7 @@ public class DecoratePageViewController : BaseView
     public Animator stageAnim;
     bool m_doAnimation;
     kTypeBgSide m_bgside;
-    int m_sategeIndex;
+    int m_stageIndex;
     bool m_stagebgAnim;
 
     bool m_lightAnim;
@@ -246,7 +246,7 @@ public class DecoratePageViewController : BaseView
             AudioManager.Instance.PlaySoundEffect("UI/shiny");
         }
         // Stored before ChangeStageBg, which reads it to build both sprite paths.
-        m_sategeIndex = index;
+        m_stageIndex = index;
         DecoratePageManager.Instance.togetherParticle.transform.position = new Vector3(0.09f, 2.32f, 0f);
         DecoratePageManager.Instance.togetherParticle.Play();
         ChangeStageBg();
@@ -256,11 +256,11 @@ public class DecoratePageViewController : BaseView
     {
         // Both halves come from the same folder, so stageBg needs two renderers; the index is
         // saved right away, without waiting for these loads.
-        StartCoroutine(LoadSpriteAndReplace(string.Format("Level4/stagebg/{0}/bg1.png", m_sategeIndex), stageBg[0], null));
-        StartCoroutine(LoadSpriteAndReplace(string.Format("Level4/stagebg/{0}/bg2.png", m_sategeIndex), stageBg[1], null));
+        StartCoroutine(LoadSpriteAndReplace(string.Format("Level4/stagebg/{0}/bg1.png", m_stageIndex), stageBg[0], null));
+        StartCoroutine(LoadSpriteAndReplace(string.Format("Level4/stagebg/{0}/bg2.png", m_stageIndex), stageBg[1], null));
 
         
-        DataManger.instance.SaveDataForKey(DataManger.Lv4_stagebg, m_sategeIndex);
+        DataManger.instance.SaveDataForKey(DataManger.Lv4_stagebg, m_stageIndex);
         // The stage animator is switched on only the first time and never turned off here.
         if (!m_stagebgAnim)
         {

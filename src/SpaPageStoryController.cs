@@ -12,7 +12,7 @@ public class SpaPageStoryController : BaseView
     public Material serenaMat;
 
     int m_index = 0;
-    string m_talkPath;
+    string m_talkText;
     string m_talkVoPath;
     bool m_serenaTalk;
     string m_serenaAnim;
@@ -51,32 +51,32 @@ public class SpaPageStoryController : BaseView
         {
             case 0:
                 m_serenaAnim = "hi nate";
-                m_talkPath = "Hi, Nate!";
+                m_talkText = "Hi, Nate!";
                 m_talkVoPath = "Level1/Hi,Nate";
                 m_serenaTalk = true;
                 delayTime = 1.1f;
                 break;
             case 1:
                 m_serenaAnim = "daiji";
-                m_talkPath = "Hi, Serena. Tonight is the school’s annual Prom Party night. I want to invite you to the party as my date. Care to join?";
+                m_talkText = "Hi, Serena. Tonight is the school’s annual Prom Party night. I want to invite you to the party as my date. Care to join?";
                 m_talkVoPath = "Level1/nate1";
                 m_serenaTalk = false;
                 break;
             case 2:
                 m_serenaAnim = "see you night";
-                m_talkPath = "Sure Nate. See you tonight.";
+                m_talkText = "Sure Nate. See you tonight.";
                 m_talkVoPath = "Level1/sure";
                 m_serenaTalk = true;
                 break;
             case 3:
                 m_serenaAnim = "daiji";
-                m_talkPath = "Really? Great! It’ll be fun.";
+                m_talkText = "Really? Great! It’ll be fun.";
                 m_talkVoPath = "Level1/nate2";
                 m_serenaTalk = false;
                 break;
             case 4:
                 m_serenaAnim = "see you night";
-                m_talkPath = "Ok, Nate. See you then.";
+                m_talkText = "Ok, Nate. See you then.";
                 m_talkVoPath = "Level1/see you then";
                 m_serenaTalk = true;
                 break;
@@ -88,11 +88,11 @@ public class SpaPageStoryController : BaseView
 
         if (m_serenaTalk)
         {
-            talkUIController.ShowLeft(m_talkPath, m_talkVoPath, false);
+            talkUIController.ShowLeft(m_talkText, m_talkVoPath, false);
         }
         else
         {
-            talkUIController.ShowRight(m_talkPath, m_talkVoPath, true);
+            talkUIController.ShowRight(m_talkText, m_talkVoPath, true);
         }
 
         talkUIController.ShowNextBtn();

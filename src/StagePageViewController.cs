@@ -69,7 +69,7 @@ public class StagePageViewController : BaseView
 
     private string m_AmodelAnim;
     private string m_BmodelAnim;
-    private string m_talkPath;
+    private string m_talkText;
     private string m_talkVoPath;
     private int m_index;
     private bool m_Atalk;
@@ -210,21 +210,21 @@ public class StagePageViewController : BaseView
             case 0:
                 m_AmodelAnim = "04";
                 m_BmodelAnim = "01";
-                m_talkPath = "Serena, you're finally here!";
+                m_talkText = "Serena, you're finally here!";
                 m_talkVoPath = "Level5/nate3";
                 m_Atalk = false;
                 break;
             case 1:
                 m_AmodelAnim = "02";
                 m_BmodelAnim = "04";
-                m_talkPath = "Yes, I am here.";
+                m_talkText = "Yes, I am here.";
                 m_talkVoPath = "Level5/yes，I'm here";
                 m_Atalk = true;
                 break;
             case 2:
                 m_AmodelAnim = "04";
                 m_BmodelAnim = "02";
-                m_talkPath = "Serena, you look beautiful.";
+                m_talkText = "Serena, you look beautiful.";
                 m_talkVoPath = "Level5/nate4";
                 m_Atalk = false;
                 break;
@@ -233,11 +233,11 @@ public class StagePageViewController : BaseView
         this.talkUIController.gameObject.SetActive(true);
         if (m_Atalk)
         {
-            talkUIController.ShowLeft(m_talkPath, m_talkVoPath);
+            talkUIController.ShowLeft(m_talkText, m_talkVoPath);
         }
         else
         {
-            talkUIController.ShowRight(m_talkPath, m_talkVoPath);
+            talkUIController.ShowRight(m_talkText, m_talkVoPath);
         }
         serenaAnim1.Play(m_AmodelAnim);
         nateAnim1.Play(m_BmodelAnim);
@@ -342,35 +342,35 @@ public class StagePageViewController : BaseView
             case 0:
                 m_AmodelAnim = "daiji";
                 m_BmodelAnim = "animation";
-                m_talkPath = "Wow, Serena. You look amazing in the dress, I’ve never seen it before. ";
+                m_talkText = "Wow, Serena. You look amazing in the dress, I’ve never seen it before. ";
                 m_talkVoPath = "Level5/katie1-1";
                 m_Atalk = false;
                 break;
             case 1:
                 m_AmodelAnim = "daiji";
                 m_BmodelAnim = "animation2";
-                m_talkPath = "Oh I'm Katie btw. Nice to meet you! ";
+                m_talkText = "Oh I'm Katie btw. Nice to meet you! ";
                 m_talkVoPath = "Level5/katie1-2";
                 m_Atalk = false;
                 break;
             case 2:
                 m_AmodelAnim = "animation";
                 m_BmodelAnim = "animation4";
-                m_talkPath = "Thanks, Katie. Yes this dress is very special, I made it myself!";
+                m_talkText = "Thanks, Katie. Yes this dress is very special, I made it myself!";
                 m_talkVoPath = "Level5/serena1";
                 m_Atalk = true;
                 break;
             case 3:
                 m_AmodelAnim = "daiji";
                 m_BmodelAnim = "animation3";
-                m_talkPath = "Are you kidding? You're so talented! Let’s take a selfie, I need to post this dress on instagram!";
+                m_talkText = "Are you kidding? You're so talented! Let’s take a selfie, I need to post this dress on instagram!";
                 m_talkVoPath = "Level5/katie2";
                 m_Atalk = false;
                 break;
             case 4:
                 m_AmodelAnim = "animation2";
                 m_BmodelAnim = "daiji";
-                m_talkPath = "Sure. No problem.";
+                m_talkText = "Sure. No problem.";
                 m_talkVoPath = "Level5/serena2";
                 m_Atalk = true;
                 break;
@@ -378,11 +378,11 @@ public class StagePageViewController : BaseView
         talkUIController.gameObject.SetActive(true);
         if (m_Atalk)
         {
-            talkUIController.ShowLeft(m_talkPath, m_talkVoPath);
+            talkUIController.ShowLeft(m_talkText, m_talkVoPath);
         }
         else
         {
-            talkUIController.ShowRight(m_talkPath, m_talkVoPath);
+            talkUIController.ShowRight(m_talkText, m_talkVoPath);
         }
         serenaAnim2.Play(m_AmodelAnim);
         katieAnim2.Play(m_BmodelAnim);
@@ -525,7 +525,7 @@ public class StagePageViewController : BaseView
 
         if (m_cupCount == 3)
         {
-            StartCoroutine(Chess());
+            StartCoroutine(Cheers());
             StagePageManager.Instance.uiController.HidePlate();
         }
     }
@@ -534,7 +534,7 @@ public class StagePageViewController : BaseView
     /// <summary>
     /// Plays the toast together, with cheers layered 0.5 s apart, then crowns the queen.
     /// </summary>
-    public IEnumerator Chess()
+    public IEnumerator Cheers()
     {
         yield return new WaitForSeconds(1.5f);
 
