@@ -7,20 +7,20 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        static float L(float a, float b, float v, bool snap = false)
+        static float Lerp(float a, float b, float v, bool snap = false)
         {
             float r = a + (b - a) * v;
             return snap ? (float)Math.Round(r) : r;
         }
 
-        static Vector3 L(Vector3 a, Vector3 b, float v, bool snap = false)
+        static Vector3 Lerp(Vector3 a, Vector3 b, float v, bool snap = false)
         {
-            return new Vector3(L(a.x, b.x, v, snap), L(a.y, b.y, v, snap), L(a.z, b.z, v, snap));
+            return new Vector3(Lerp(a.x, b.x, v, snap), Lerp(a.y, b.y, v, snap), Lerp(a.z, b.z, v, snap));
         }
 
-        static Vector2 L(Vector2 a, Vector2 b, float v, bool snap = false)
+        static Vector2 Lerp(Vector2 a, Vector2 b, float v, bool snap = false)
         {
-            return new Vector2(L(a.x, b.x, v, snap), L(a.y, b.y, v, snap));
+            return new Vector2(Lerp(a.x, b.x, v, snap), Lerp(a.y, b.y, v, snap));
         }
 
         static float Shortest(float d)
@@ -31,27 +31,27 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(t, duration, () => { Vector3 s = t.position; return v => t.position = L(s, endValue, v, snapping); });
+            return DOTween.Make(t, duration, () => { Vector3 s = t.position; return v => t.position = Lerp(s, endValue, v, snapping); });
         }
 
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(t, duration, () => { Vector3 s = t.localPosition; return v => t.localPosition = L(s, endValue, v, snapping); });
+            return DOTween.Make(t, duration, () => { Vector3 s = t.localPosition; return v => t.localPosition = Lerp(s, endValue, v, snapping); });
         }
 
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(t, duration, () => { float s = t.localPosition.x; return v => { Vector3 p = t.localPosition; p.x = L(s, endValue, v, snapping); t.localPosition = p; }; });
+            return DOTween.Make(t, duration, () => { float s = t.localPosition.x; return v => { Vector3 p = t.localPosition; p.x = Lerp(s, endValue, v, snapping); t.localPosition = p; }; });
         }
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(t, duration, () => { float s = t.localPosition.y; return v => { Vector3 p = t.localPosition; p.y = L(s, endValue, v, snapping); t.localPosition = p; }; });
+            return DOTween.Make(t, duration, () => { float s = t.localPosition.y; return v => { Vector3 p = t.localPosition; p.y = Lerp(s, endValue, v, snapping); t.localPosition = p; }; });
         }
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
         {
-            return DOTween.Make(t, duration, () => { Vector3 s = t.localScale; return v => t.localScale = L(s, endValue, v); });
+            return DOTween.Make(t, duration, () => { Vector3 s = t.localScale; return v => t.localScale = Lerp(s, endValue, v); });
         }
 
         public static Tweener DOScale(this Transform t, float endValue, float duration)
@@ -70,7 +70,7 @@ namespace DG.Tweening
                 }
                 Vector3 s = t.localEulerAngles, e = endValue;
                 if (mode == RotateMode.Fast) e = new Vector3(s.x + Shortest(e.x - s.x), s.y + Shortest(e.y - s.y), s.z + Shortest(e.z - s.z));
-                return v => t.localRotation = Quaternion.Euler(L(s, e, v));
+                return v => t.localRotation = Quaternion.Euler(Lerp(s, e, v));
             });
         }
 
@@ -86,9 +86,9 @@ namespace DG.Tweening
                     float k = v * numJumps * 2;
                     int i = Math.Min((int)k, numJumps * 2);
                     float f = i % 2 == 0 ? k - i : 1 - (k - i);
-                    Vector3 p = L(s, endValue, v);
+                    Vector3 p = Lerp(s, endValue, v);
                     p.y += jumpPower * f * (2 - f);
-                    t.localPosition = snapping ? L(p, p, 0, true) : p;
+                    t.localPosition = snapping ? Lerp(p, p, 0, true) : p;
                 };
             }).SetEase(Ease.Linear);
             Sequence seq = DOTween.Sequence().Append(jump).SetEase(Ease.OutQuad);
@@ -105,27 +105,27 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(t, duration, () => { Vector2 s = t.anchoredPosition; return v => t.anchoredPosition = L(s, endValue, v, snapping); });
+            return DOTween.Make(t, duration, () => { Vector2 s = t.anchoredPosition; return v => t.anchoredPosition = Lerp(s, endValue, v, snapping); });
         }
 
         public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(t, duration, () => { float s = t.anchoredPosition.x; return v => t.anchoredPosition = new Vector2(L(s, endValue, v, snapping), t.anchoredPosition.y); });
+            return DOTween.Make(t, duration, () => { float s = t.anchoredPosition.x; return v => t.anchoredPosition = new Vector2(Lerp(s, endValue, v, snapping), t.anchoredPosition.y); });
         }
 
         public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(t, duration, () => { float s = t.anchoredPosition.y; return v => t.anchoredPosition = new Vector2(t.anchoredPosition.x, L(s, endValue, v, snapping)); });
+            return DOTween.Make(t, duration, () => { float s = t.anchoredPosition.y; return v => t.anchoredPosition = new Vector2(t.anchoredPosition.x, Lerp(s, endValue, v, snapping)); });
         }
 
         public static Tweener DOSizeDelta(this RectTransform t, Vector2 endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(t, duration, () => { Vector2 s = t.sizeDelta; return v => t.sizeDelta = L(s, endValue, v, snapping); });
+            return DOTween.Make(t, duration, () => { Vector2 s = t.sizeDelta; return v => t.sizeDelta = Lerp(s, endValue, v, snapping); });
         }
 
         public static Tweener DOFade(this Graphic g, float endValue, float duration)
         {
-            return DOTween.Make(g, duration, () => { float s = g.color.a; return v => { Color c = g.color; c.a = L(s, endValue, v); g.color = c; }; });
+            return DOTween.Make(g, duration, () => { float s = g.color.a; return v => { Color c = g.color; c.a = Lerp(s, endValue, v); g.color = c; }; });
         }
 
         // Types the text in: DOTween's string tween replaces the old text from the left as the new one grows.
@@ -149,7 +149,7 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration)
         {
-            return DOTween.Make(r, duration, () => { float s = r.color.a; return v => { Color c = r.color; c.a = L(s, endValue, v); r.color = c; }; });
+            return DOTween.Make(r, duration, () => { float s = r.color.a; return v => { Color c = r.color; c.a = Lerp(s, endValue, v); r.color = c; }; });
         }
     }
 

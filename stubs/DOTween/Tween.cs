@@ -43,8 +43,7 @@ namespace DG.Tweening
         int Cycle(float p)
         {
             if (duration <= 0) return 0;
-            float c = Math.Min(p / duration, loops < 0 ? int.MaxValue : loops - 1);
-            return (int)c;
+            return (int)Math.Min(p / duration, loops < 0 ? int.MaxValue : loops - 1);
         }
 
         float Map(float local, int cycle)

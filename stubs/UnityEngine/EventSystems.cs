@@ -142,8 +142,7 @@ namespace UnityEngine.EventSystems
             if (go != null && go.activeInHierarchy)
                 for (var t = go.transform; t != null; t = t.parent) Execute<IPointerEnterHandler>(t.gameObject, h => h.OnPointerEnter(d));
             entered = go;
-            var press = ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(d)) ?? Handler<IPointerClickHandler>(go);
-            d.pointerPress = press;
+            d.pointerPress = ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(d)) ?? Handler<IPointerClickHandler>(go);
             d.pointerDrag = Handler<IDragHandler>(go);
         }
 

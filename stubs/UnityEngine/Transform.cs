@@ -53,8 +53,7 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = wp; rotation = wr;
-                var s = parentT == null ? Vector3.one : parentT.lossyScale;
-                ls = Div(ws, s);
+                ls = Div(ws, parentT == null ? Vector3.one : parentT.lossyScale);
             }
             Engine.Refresh(go);
         }
