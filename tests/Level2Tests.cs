@@ -37,7 +37,7 @@ public class Level2Tests
 
     static void Measure(Game g)
     {
-        for (int i = 0; i < 5; i++) g.Run("drag tape " + Measures[i], "wait 2");
+        for (int i = 0; i < Measures.Length; i++) g.Run("drag tape " + Measures[i], "wait 2");
         Assert.True(M.STEP_1);
     }
 
@@ -50,7 +50,7 @@ public class Level2Tests
             Assert.Equal(-88f, M.uiController.scoreboard.anchoredPosition.x, 3);
             Assert.True(Shown("clothTool"));
             string[] lines = { "Shoulder   16.9in", "Waist   24in", "Hips   35in", "BackLenth28.8in", "Outseam  33.5in" };
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Measures.Length; i++)
             {
                 Assert.False(M.STEP_1);
                 g.Run("drag tape " + Measures[i]);
@@ -58,7 +58,7 @@ public class Level2Tests
                 Assert.True(M.gameViewController.measure.sizeDelta.x > 100);
                 g.Run("wait 2");
                 Assert.Equal(lines[i], Line(i + 1));
-                if (i < 4) Assert.Equal("", Line(i + 2));
+                if (i < Measures.Length - 1) Assert.Equal("", Line(i + 2));
             }
             Assert.True(M.STEP_1);
             Assert.False(M.gameViewController.tool1.enabled);

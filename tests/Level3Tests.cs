@@ -55,8 +55,7 @@ public class Level3Tests
             Assert.True(Page.gameViewController.hair.PaintedRatio() >= 0.4f);
             // A colour picked after the highlight is complete shows in every pixel of it.
             g.Run("drag hairColorTool hairLightZone", "wait 5", "tap icon_2", "wait 1");
-            RenderTexture hair = Page.gameViewController.hair.renderTexture;
-            Assert.All(hair.pixels, p => Assert.Equal(new Color(200 / 255f, 60 / 255f, 60 / 255f, 1), p));
+            Assert.All(Page.gameViewController.hair.renderTexture.pixels, p => Assert.Equal(new Color(200 / 255f, 60 / 255f, 60 / 255f, 1), p));
             g.Run("tap btnBack", "wait 2");
             g.Run(Eye);
             g.Run("tap btnClose", "wait 1");

@@ -61,7 +61,7 @@ public class Level4Tests
             g.Run("tap btnClose", "wait 1");
 
             g.Run("drag Tool3 384,868 1", "wait 1", "tap stage2", "wait 1", "tap btnYes", "wait 1");
-            Assert.Equal(0f, V.bg.transform.localPosition.x, 3);
+            Assert.Equal(V.offsetPos[1], V.bg.transform.localPosition.x, 3);
             Assert.True(M.STEP_3);
             Assert.Equal("Level4/stagebg/2/bg2.png", V.stageBg[1].sprite.name);
             Assert.True(V.stageAnim.enabled);

@@ -65,7 +65,7 @@ public class Level5Tests
             g.Run("tap btnDownload", "wait 1");
             Assert.True(g.Printed("alert: Saved succesfully."));
             g.Run("tap btnClose", "wait 9");
-            Assert.Equal(0f, Game.Find("container/bg").transform.localPosition.x, 2);
+            Assert.Equal(StagePageManager.Instance.viewController.offsetPos[1], Game.Find("container/bg").transform.localPosition.x, 2);
             Assert.Equal("Level5/katie.png", Game.Find("rightTxt").GetComponent<Image>().sprite.name);
             Assert.StartsWith("Wow, Serena.", TextOf("rightTxt/text"));
             for (int i = 0; i < 5; i++) g.Run("tap talkUI/btnNext", "wait 1");
@@ -73,7 +73,7 @@ public class Level5Tests
             g.Run("drag cameraTool katieAnim2", "wait 10", "tap btnClose", "wait 1");
             Assert.NotNull(Game.Find("DrinkSelectPopup(Clone)"));
             g.Run("tap btnYes", "wait 2");
-            Assert.Equal(-7.68f, Game.Find("container/bg").transform.localPosition.x, 2);
+            Assert.Equal(StagePageManager.Instance.viewController.offsetPos[2], Game.Find("container/bg").transform.localPosition.x, 2);
             g.Run("drag s_cup serenaAnim3", "drag k_cup katieAnim3", "drag n_cup nateAnim3", "wait 4");
             Assert.True(g.Printed("animation: katieAnim3 animation4"));
             g.Run("tap btnYes", "wait 22");

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8 in level 3: the lipstick tool (all-levels kind) and the last blusher icon (content kind) are video-locked.
+// Level 3's video locks: the lipstick tool (all-levels kind) and the last blusher icon (content kind).
 public class LockTests
 {
     static MakeupUIController UI { get { return MakeupPageManager.Instance.uiController; } }

@@ -116,8 +116,7 @@ public class MapTests
         using (Game g = Map(1, 1))
         {
             g.Run("wait 2");
-            Toggle toggle = Game.Find("btnAudio").GetComponent<Toggle>();
-            Assert.False(toggle.isOn);
+            Assert.False(Game.Find("btnAudio").GetComponent<Toggle>().isOn);
             g.Run("tap btnAudio");
             Assert.Equal(0f, AudioListener.volume);
             g.Restart("LaunchPage");

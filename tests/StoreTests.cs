@@ -8,13 +8,13 @@ public class StoreTests
 {
     static readonly string[] Buttons = { "btnFullVersion", "btnAllLevel", "btnAllContent", "btnNoAds" };
 
-    int content, level;
+    int contentUnlockEvents, levelUnlockEvents;
 
     Game Home()
     {
         Game g = new Game("HomePage");
-        Messenger.AddListener("event_unlock_content", () => content++);
-        Messenger.AddListener("event_unlock_level", () => level++);
+        Messenger.AddListener("event_unlock_content", () => contentUnlockEvents++);
+        Messenger.AddListener("event_unlock_level", () => levelUnlockEvents++);
         g.Run("wait 3", "tap btnStore", "wait 1");
         Assert.NotNull(Game.Find("IapPopUp(Clone)"));
         return g;
@@ -45,8 +45,8 @@ public class StoreTests
             g.Run("tap btnFullVersion", "tap btnRestore", "wait 1");
             Assert.True(g.Printed("alert: You've already purchased all items."));
             Assert.False(g.Printed("restore asked"));
-            Assert.Equal(1, content);
-            Assert.Equal(1, level);
+            Assert.Equal(1, contentUnlockEvents);
+            Assert.Equal(1, levelUnlockEvents);
             Assert.NotNull(Game.Find("IapPopUp(Clone)"));
         }
     }
@@ -63,8 +63,8 @@ public class StoreTests
             Assert.False(UnlockManager.instance.GetUnlockFullVersion());
             Assert.True(Greyed("btnAllLevel") && Greyed("btnAllContent"));
             Assert.False(Greyed("btnFullVersion") || Greyed("btnNoAds"));
-            Assert.Equal(1, content);
-            Assert.Equal(1, level);
+            Assert.Equal(1, contentUnlockEvents);
+            Assert.Equal(1, levelUnlockEvents);
             Assert.Null(Game.Find("BlockLayer(Clone)"));
         }
     }
