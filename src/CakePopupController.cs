@@ -40,8 +40,8 @@ public class CakePopupController : BasePopUp
         // Dragging stays off while the board slides in. It is enabled again after the 1s wait.
         for (int i = 0; i < plateParts.childCount; i++)
         {
-            Transform dest = plateParts.GetChild(i);
-            dest.GetComponent<UGUIDrag>().enabled = false;
+            Transform part = plateParts.GetChild(i);
+            part.GetComponent<UGUIDrag>().enabled = false;
         }
         ShowBoard();
             
@@ -49,8 +49,8 @@ public class CakePopupController : BasePopUp
         
 
         for (int i = 0; i < plateParts.childCount; i++) {
-            Transform dest = plateParts.GetChild(i);
-            dest.GetComponent<UGUIDrag>().enabled = true;
+            Transform part = plateParts.GetChild(i);
+            part.GetComponent<UGUIDrag>().enabled = true;
         }
 
         if (handTip) {

@@ -82,12 +82,12 @@ public class DecoratePageUIController : MonoBehaviour
     public void UnlockLevels()
     {
         // Only tools whose shop type is Full_Level are unlocked; inactive children are included.
-        var levels = firstBar.GetComponentsInChildren<BaseTool>(true);
-        for (int i = 0; i < levels.Length; i++)
+        var tools = firstBar.GetComponentsInChildren<BaseTool>(true);
+        for (int i = 0; i < tools.Length; i++)
         {
-            if (levels[i].iapShopType == IapPopUp.IapShopType.Full_Level)
+            if (tools[i].iapShopType == IapPopUp.IapShopType.Full_Level)
             {
-                levels[i].Unlock();
+                tools[i].Unlock();
             }
         }
     }
@@ -324,12 +324,12 @@ public class DecoratePageUIController : MonoBehaviour
     {
         if (m_SecondContent.childCount > 0)
         {
-            RectTransform temp = m_SecondContent.GetChild(0) as RectTransform;
+            RectTransform child = m_SecondContent.GetChild(0) as RectTransform;
             // The previous bar is moved back under this object and parked off screen so it can be
             // shown again later.
-            temp.SetParent(transform);
-            temp.anchoredPosition = new Vector2(2000, 2000);
-            temp.gameObject.SetActive(false);
+            child.SetParent(transform);
+            child.anchoredPosition = new Vector2(2000, 2000);
+            child.gameObject.SetActive(false);
         }
     }
 }

@@ -152,29 +152,29 @@ public class StagePageViewController : BaseView
     /// </summary>
     public void MoveBg()
     {
-        bool e = false;
+        bool move = false;
         float pos = 0.0f;
 
         if (m_bgside == kTypeBgSide.kLeft)
         {
             m_bgside = kTypeBgSide.kLeft;
             pos = offsetPos[0];
-            e = true;
+            move = true;
         }
         else if (m_bgside == kTypeBgSide.kMiddle)
         {
             m_bgside = kTypeBgSide.kMiddle;
             pos = offsetPos[1];
-            e = true;
+            move = true;
         }
         else if (m_bgside == kTypeBgSide.kRight)
         {
             m_bgside = kTypeBgSide.kRight;
             pos = offsetPos[2];
-            e = true;
+            move = true;
         }
 
-        if (e)
+        if (move)
         {
             // Input is blocked for the 0.3 s pan and released in OnComplete, so a killed tween
             // would leave the block layer up.
@@ -424,14 +424,14 @@ public class StagePageViewController : BaseView
     {
         tool.SetDragEnable(false);
         tool.drager.BackPosition();
-        Sequence a = DOTween.Sequence();
-        a.AppendInterval(0.7f);
-        a.AppendCallback(() =>
+        Sequence seq = DOTween.Sequence();
+        seq.AppendInterval(0.7f);
+        seq.AppendCallback(() =>
         {
             StagePageManager.Instance.uiController.HidePhone();
             tool.SetDragEnable(true);
         });
-        a.Play();
+        seq.Play();
 
         m_Step++;
         if (m_Step == 1)
